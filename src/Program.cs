@@ -30,6 +30,7 @@ namespace Alnolor.MGV6
                     frwz = new frWizardConfiguracao(Comuns.Enums.TipoAppEnum.Loja);
 
                 frwz.ShowDialog();
+                frwz.Dispose();
                 // Set after the dialog closes, however it was closed, so the wizard is not offered
                 // again.
                 InformacoesMGV.RodouWizard = true;
