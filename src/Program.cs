@@ -105,7 +105,7 @@ namespace Alnolor.MGV6
 
                 // Registered before any form is shown so unhandled UI-thread exceptions are logged
                 // instead of ending the program; this handler only logs and shows nothing.
-                Application.ThreadException += new System.Threading.ThreadExceptionEventHandler(ApplicationThreadException);
+                Application.ThreadException += ApplicationThreadException;
 
                 Alnolor.Componentes.ControleConexoesBancos.Objeto.GerarExcecaoSeFaltarBancoControlado = true;
 
@@ -140,7 +140,7 @@ namespace Alnolor.MGV6
                                 DialogResult dr = ExecutaLogin();
                                 // Cancel only exits when no store switch was requested; after a
                                 // switch, Cancel reopens the main window.
-                                if ((dr == System.Windows.Forms.DialogResult.Cancel) && (!solicitadoTrocarLoja))
+                                if ((dr == DialogResult.Cancel) && (!solicitadoTrocarLoja))
                                     sair = true;
                             }
 
@@ -169,7 +169,7 @@ namespace Alnolor.MGV6
 
         static void ApplicationThreadException(object sender, System.Threading.ThreadExceptionEventArgs e)
         {
-            LoggerApp.GeraLog(CategoriaLogAplicacao.Erro, e.Exception, "Program.cs", System.Reflection.MethodBase.GetCurrentMethod().Name, Alnolor.MGV6.Comuns.Utils.InformacoesMGV.CodigoUsuarioCorrente, string.Empty, false, false);
+            LoggerApp.GeraLog(CategoriaLogAplicacao.Erro, e.Exception, "Program.cs", System.Reflection.MethodBase.GetCurrentMethod().Name, InformacoesMGV.CodigoUsuarioCorrente, string.Empty, false, false);
         }
     }
 }
