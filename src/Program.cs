@@ -39,17 +39,17 @@ namespace Alnolor.MGV6
 
         static bool ExecutaSplash()
         {
-            bool sair = false;
+            bool continuar = false;
 
             using (frSplash frm = new frSplash())
             {
                 frm.ShowDialog();
                 // Continues only when the connection is valid and no update is pending; otherwise
                 // Main ends without login.
-                sair = frm.ConexaoValida && !frm.DeveAtualizar;
+                continuar = frm.ConexaoValida && !frm.DeveAtualizar;
             }
 
-            return sair;
+            return continuar;
         }
 
         static DialogResult ExecutaLogin()
